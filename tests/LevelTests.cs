@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One test a job, each played in the example's scene of the level, as a player plays it.
+public class LevelTests {
+	readonly StringWriter output = new StringWriter();
+
+	// Loads the level with the prefs the menus would have left; the engine's lines go to output.
+	void Start(int level, params string[] prefs) {
+		Console.SetOut(output);
+		Level.Load(level, new[] { "ON=0", "kitUsed=0", "unlocked=0", "duration=0", "counterStrike=0" }.Concat(prefs));
+	}
+
+	static void Play(params string[] commands) {
+		foreach (var command in commands) Level.Command(command);
+	}
+
+	int Count(string line) { return output.ToString().Split(Environment.NewLine).Count(l => l == line); }
+
+	static Type Script(int level) { return typeof(EnemyFire).Assembly.GetType("SniperMan" + level); }
+
+	static object Static(int level, string field) { return Script(level).GetField(field).GetValue(null); }
+
+	static int Shots(int level) { return (int)Static(level, "bulletUsed"); }
+
+	static dynamic Rifle() { return GameObject.Find("Sniper Rifle").GetComponent(typeof(MonoBehaviour)); }
+
+	static string CountDown() { return ((GUIText)GameObject.Find("Count Down").GetComponent(typeof(GUIText))).text; }
+
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8)]
+	public void LevelStartResetsStatsAndPlaysMusicByPref(int level) {
+		Script(level).GetField("killing" + level).SetValue(null, 3);
+		Script(level).GetField("zeroBullet").SetValue(null, true);
+		Start(level, "bulletUsed=7", "killed=2");
+		Assert.Equal(1, Count("play level music"));
+		Assert.Equal(0, Static(level, "killing" + level));
+		Assert.False((bool)Static(level, "zeroBullet"));
+		Assert.Equal(0, PlayerPrefs.GetInt("bulletUsed"));
+		Assert.Equal(0, PlayerPrefs.GetInt("killed"));
+		Start(level, "ON=1");
+		Assert.Equal(1, Count("stop level music"));
+		Assert.Equal(1, Count("play level music"));
+	}
+
+	[Fact]
+	public void Level8StartSetsTimeScaleBack() {
+		Time.timeScale = 0;
+		Start(8);
+		Assert.Equal(1, Time.timeScale);
+	}
+
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7)]
+	public void FireShootsOncePerPressOrButtonTouchAndAtFireRateWhenHeld(int level) {
+		Start(level, "ON=1");
+		Play("fire");
+		Assert.Equal(1, Shots(level));
+		Assert.Equal(0, Count("play fire sound"));
+		Start(level);
+		Play("fire");
+		Assert.Equal(1, Shots(level));
+		Assert.Equal(1, Count("play fire sound"));
+		Assert.Equal(2, Count("animation SniperFireAnim"));
+		Assert.Equal(2, Count("show Spark"));
+		Assert.Null(GameObject.Find("Spark"));
+		Play("wait 1", "touch 10 10");
+		Assert.Equal(1, Shots(level));
+		Play("touch 850 100");
+		Assert.Equal(2, Shots(level));
+		Play("wait 1", "hold 1");
+		Assert.InRange(Shots(level) - 2, 9, 11);
+	}
+
+	[Theory, InlineData(4), InlineData(6)]
+	public void CountdownShowsRoundedSecondsAndEndsTimeAtZero(int level) {
+		Start(level);
+		Play("wait 1.5");
+		Assert.Equal("58", CountDown());
+		Assert.False((bool)Static(level, "time_End"));
+		Play("wait 59");
+		Assert.True((bool)Static(level, "time_End"));
+		Assert.Equal("0", CountDown());
+	}
+
+	[Fact]
+	public void Level7CountdownStartsWithTheFirstShot() {
+		Start(7);
+		Play("wait 2");
+		Assert.Equal(60f, (float)Rifle().timer);
+		Play("fire", "wait 1.5");
+		Assert.Equal("58", CountDown());
+	}
+
+	[Theory, InlineData(5)]
+	public void ClockCountsUp(int level) {
+		Start(level);
+		Play("wait 2");
+		Assert.InRange((float)Rifle().timer, 1.9f, 2.1f);
+	}
+
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8)]
+	public void EmptyMagazineStaysAtZeroAndClicksEveryPointFourSeconds(int level) {
+		Start(level);
+		Play("hold 6");
+		Assert.Equal(50, Shots(level));
+		var clicks = Count("play empty click");
+		var sounds = Count("play fire sound");
+		Play("hold 2");
+		Assert.Equal(50, Shots(level));
+		Assert.True((bool)Static(level, "zeroBullet"));
+		Assert.Equal(sounds, Count("play fire sound"));
+		Assert.InRange(Count("play empty click") - clicks, 4, 5);
+	}
+
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8)]
+	public void ReloadFillsTheMagazine(int level) {
+		Start(level);
+		Play("hold 6", "reload", "fire");
+		Assert.Equal(1, Shots(level));
+	}
+
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8)]
+	public void BackKeyLoadsMainMenuOnAndroidOnly(int level) {
+		Start(level);
+		Input.SetKey(KeyCode.Escape, true);
+		Engine.Frame(0.02f);
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.Equal(0, Count("load level MainMenu"));
+		Play("back");
+		Assert.Equal(1, Count("load level MainMenu"));
+	}
+}
