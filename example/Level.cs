@@ -68,6 +68,7 @@ public static class Level {
 		if (level == 4 || level == 6) {
 			var effect = Solid("OilBarrels", "Barrel", new Vector3(0, 0, 30), 1).AddComponent<Explosion_Effect>();
 			effect.enabled = false;
+			effect.explosion = new GameObject("Explosion");
 		}
 		Engine.Frame(frame);
 	}

@@ -30,6 +30,11 @@ public class LevelTests {
 
 	static dynamic Rifle() { return GameObject.Find("Sniper Rifle").GetComponent(typeof(MonoBehaviour)); }
 
+	static bool FacesPlayer(string name) {
+		var enemy = GameObject.Find(name).transform;
+		return Vector3.Dot(enemy.forward, (GameObject.FindWithTag("Player").transform.position - enemy.position).normalized) > 0.99f;
+	}
+
 	static string CountDown() { return ((GUIText)GameObject.Find("Count Down").GetComponent(typeof(GUIText))).text; }
 
 	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8)]
@@ -132,5 +137,62 @@ public class LevelTests {
 		Assert.Equal(0, Count("load level MainMenu"));
 		Play("back");
 		Assert.Equal(1, Count("load level MainMenu"));
+	}
+
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7)]
+	public void ShotOnASurfaceLeavesItsMarkAndAlertsEnemiesNearTheImpact(int level) {
+		Start(level);
+		Play("aim Rock", "fire");
+		Assert.Equal("Rock", GameObject.Find("Bullet Hole(Clone)").transform.parent.name);
+		Assert.True(FacesPlayer("Enemy1"));
+		Assert.False(FacesPlayer("Enemy2"));
+		if (level == 4 || level == 6) {
+			Play("wait 0.1", "aim OilBarrels", "fire", "wait 0.02");
+			Assert.Equal(1, Count("create Explosion(Clone) at (0.0, 0.0, 30.0)"));
+		} else {
+			Play("wait 0.1", "aim Wall", "fire");
+			Assert.Equal("Wall", GameObject.Find("Concrete Hole(Clone)").transform.parent.name);
+		}
+	}
+
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7)]
+	public void ShotOnAnEnemyBleedsAndAlertsTheEnemiesInFriendRange(int level) {
+		Start(level);
+		Play("aim Enemy2", "fire");
+		Assert.InRange(Vector3.Distance(GameObject.Find("Blood(Clone)").transform.position, GameObject.Find("Enemy2").transform.position), 0.9f, 1.1f);
+		Assert.True(FacesPlayer("Enemy1"));
+		if (level >= 6) Assert.False(FacesPlayer("Enemy3"));
+	}
+
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8)]
+	public void KillCountsOnceHoweverOftenTheBodyIsHit(int level) {
+		Start(level);
+		Play("aim Enemy2", "fire", "wait 0.5", "fire");
+		Assert.Equal(2, Shots(level));
+		Assert.Equal(1, Static(level, "killing" + level));
+		Assert.Equal(1, PlayerPrefs.GetInt("killed"));
+		if (level == 5) Assert.False(Enemy_On_Car.hit_on_car);
+	}
+
+	[Theory]
+	[InlineData(4, 2, 6, 6, 4, 56)]
+	[InlineData(5, 1, 0, 5, 5, 3)]
+	[InlineData(6, 3, 5, 6, 6, 56)]
+	[InlineData(7, 3, 0, 7, 7, 59)]
+	public void WinShowsASecondAfterTheLastKillAndSavesTheRun(int level, int kills, int unlockedBefore, int unlocked, int counterStrike, int duration) {
+		EnemyFire.is_game_over = false;
+		Start(level, "kitUsed=2", "unlocked=" + unlockedBefore);
+		Play("wait 3");
+		for (var i = 1; i <= kills; i++) Play("wait 0.1", "aim Enemy" + i, "fire");
+		Play("wait 0.9");
+		Assert.Null(GameObject.Find("Win"));
+		Play("wait 0.2");
+		Assert.NotNull(GameObject.Find("Win"));
+		Assert.True(EnemyFire.is_game_over);
+		Assert.Equal(kills, PlayerPrefs.GetInt("bulletUsed"));
+		Assert.Equal(2, PlayerPrefs.GetInt("kitUsed"));
+		Assert.Equal(duration, PlayerPrefs.GetInt("duration"));
+		Assert.Equal(counterStrike, PlayerPrefs.GetInt("counterStrike"));
+		Assert.Equal(unlocked, PlayerPrefs.GetInt("unlocked"));
 	}
 }
