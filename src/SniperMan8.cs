@@ -139,6 +139,9 @@ public class SniperMan8 : MonoBehaviour
         if(Application.platform==RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
         	Application.LoadLevel("MainMenu");
         	
+        if (timeCounter)
+            timer += Time.deltaTime;
+
         madic_kit = PlayerPrefs.GetInt("kitUsed");
         // This check runs every frame for as long as four or more kills are counted.
         if (killing8 >= 4)
@@ -235,9 +238,7 @@ public class SniperMan8 : MonoBehaviour
 		else //We still have bullets left in our current magazine, fire away!
 		{
 			//Check when we last fired
-			if (Time.time - fireRate <= nextFireTime)
-				nextFireTime -= Time.deltaTime;
-			else
+			if (Time.time - fireRate > nextFireTime)
 				nextFireTime = Time.time - Time.deltaTime;
 			
 			//Fire!
@@ -290,9 +291,9 @@ public class SniperMan8 : MonoBehaviour
             {
 		    	 this.hitPoint = Vector3.Distance(hit.point, enemy[i].transform.position);
 		    	 Debug.Log("hitPoint" + this.hitPoint);
-		    	// Enemies at least bullet_distance from the impact point are told to turn, even on
-		    	// a miss near nobody.
-		    	if (this.hitPoint >= bullet_distance)
+		    	// Enemies within bullet_distance of the impact point are told to turn, even on a
+		    	// miss.
+		    	if (this.hitPoint < bullet_distance)
 		    	{
 		    		GameObject.Find("Enemy" + (i+1)).SendMessage("callRotate", SendMessageOptions.DontRequireReceiver);
 		    	}
@@ -331,13 +332,13 @@ public class SniperMan8 : MonoBehaviour
             
             if (hitedObject != null)
             {
-            // Enemies at least frndrange away from the hit enemy are told to turn, and this
-            // includes the hit enemy itself when frndrange is zero or less.
+            // Enemies within frndrange of the hit enemy are told to turn, the hit enemy itself
+            // included.
             for (int i=0; i<enemy.Length; i++)
             {
 		    	this.frndDistance = Vector3.Distance(hitedObject.transform.position, enemy[i].transform.position);
 		    	Debug.Log("frndDistance" + this.frndDistance);
-		    	if (this.frndDistance >= frndrange)
+		    	if (this.frndDistance < frndrange)
 		    	{
 		    		GameObject.Find("Enemy" + (i+1)).SendMessage("callRotate", SendMessageOptions.DontRequireReceiver);
                     Debug.Log("found");

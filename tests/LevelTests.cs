@@ -59,7 +59,7 @@ public class LevelTests {
 		Assert.Equal(1, Time.timeScale);
 	}
 
-	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7)]
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8)]
 	public void FireShootsOncePerPressOrButtonTouchAndAtFireRateWhenHeld(int level) {
 		Start(level, "ON=1");
 		Play("fire");
@@ -100,7 +100,7 @@ public class LevelTests {
 		Assert.Equal("58", CountDown());
 	}
 
-	[Theory, InlineData(5)]
+	[Theory, InlineData(5), InlineData(8)]
 	public void ClockCountsUp(int level) {
 		Start(level);
 		Play("wait 2");
@@ -139,7 +139,7 @@ public class LevelTests {
 		Assert.Equal(1, Count("load level MainMenu"));
 	}
 
-	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7)]
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8)]
 	public void ShotOnASurfaceLeavesItsMarkAndAlertsEnemiesNearTheImpact(int level) {
 		Start(level);
 		Play("aim Rock", "fire");
@@ -155,7 +155,7 @@ public class LevelTests {
 		}
 	}
 
-	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7)]
+	[Theory, InlineData(4), InlineData(5), InlineData(6), InlineData(7), InlineData(8)]
 	public void ShotOnAnEnemyBleedsAndAlertsTheEnemiesInFriendRange(int level) {
 		Start(level);
 		Play("aim Enemy2", "fire");
@@ -179,6 +179,7 @@ public class LevelTests {
 	[InlineData(5, 1, 0, 5, 5, 3)]
 	[InlineData(6, 3, 5, 6, 6, 56)]
 	[InlineData(7, 3, 0, 7, 7, 59)]
+	[InlineData(8, 4, 3, 3, 0, 3)]
 	public void WinShowsASecondAfterTheLastKillAndSavesTheRun(int level, int kills, int unlockedBefore, int unlocked, int counterStrike, int duration) {
 		EnemyFire.is_game_over = false;
 		Start(level, "kitUsed=2", "unlocked=" + unlockedBefore);
