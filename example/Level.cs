@@ -37,8 +37,9 @@ public static class Level {
 		rifle.transform.parent = camera.transform;
 		rifle.AddComponent<AudioSource>().clip = new AudioClip { name = "level music" };
 		dynamic script = rifle.AddComponent(typeof(EnemyFire).Assembly.GetType("SniperMan" + level));
-		script.weaponAnim = new GameObject("Sniper Model");
-		((GameObject)script.weaponAnim).AddComponent<Animation>();
+		var model = new GameObject("Sniper Model");
+		model.AddComponent<Animation>();
+		script.weaponAnim = model;
 		script.spark = new GameObject("Spark");
 		script.spark.active = false;
 		script.Blood = new GameObject("Blood");

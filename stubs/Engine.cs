@@ -37,7 +37,8 @@ namespace UnityEngine {
 			Input.EndFrame();
 		}
 
-		static void Call(MonoBehaviour script, string methodName) {
+		// Calls the script's method of that name, public or not, where it has one.
+		internal static void Call(MonoBehaviour script, string methodName) {
 			var method = script.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 			if (method != null) method.Invoke(script, null);
 		}

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine {
 	public class Object {
@@ -15,6 +14,7 @@ namespace UnityEngine {
 			foreach (var component in source.components.Where(c => !(c is Transform))) {
 				var clone = (Component)component.MemberwiseClone();
 				clone.gameObject = copy;
+				if (clone is MonoBehaviour) ((MonoBehaviour)clone).started = false;
 				copy.components.Add(clone);
 			}
 			copy.transform.position = position;
@@ -66,10 +66,7 @@ namespace UnityEngine {
 
 		// Calls the method, public or not, on each script of the object; none that has it is no error.
 		public void SendMessage(string methodName, SendMessageOptions options) {
-			foreach (var script in components.OfType<MonoBehaviour>().ToArray()) {
-				var method = script.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-				if (method != null) method.Invoke(script, null);
-			}
+			foreach (var script in components.OfType<MonoBehaviour>().ToArray()) Engine.Call(script, methodName);
 		}
 
 		public override string ToString() { return name; }
