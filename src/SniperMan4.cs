@@ -131,8 +131,7 @@ public class SniperMan4 : MonoBehaviour {
 	// Update is called once per frame
 	public virtual void Update () {
 		bool bool1 = true;
-		// The firing loop does not recheck the count between bullets, so several in one frame can
-		// take it below zero; this clamps it back.
+		// The count is kept at zero here and the empty flag is set.
 		if (bulletsLeft <= 0){
 			bulletsLeft = 0;
 			zeroBullet = true;
@@ -239,9 +238,9 @@ public class SniperMan4 : MonoBehaviour {
 			if ((Time.time - fireRate) > nextFireTime){
 				nextFireTime = (Time.time - Time.deltaTime);
 			}
-			// A frame longer than fireRate sends several bullets together: deltaTime 0.25 with
-			// fireRate 0.1 fires three.
-			while (nextFireTime < Time.time){										// while the timer is less than the next fire time
+			// A frame longer than fireRate sends several bullets together while bullets last:
+			// deltaTime 0.25 with fireRate 0.1 fires three.
+			while (nextFireTime < Time.time && bulletsLeft > 0){										// while the timer is less than the next fire time
 				StartCoroutine(this.fireOneBullet());									// fires one bullet at a time
 				nextFireTime += fireRate;											// increments the fire time for the next bullet
 				if(PlayerPrefs.GetInt("ON")==0){

@@ -75,7 +75,7 @@ public class SniperMan5 : MonoBehaviour {
 	
 	public GameObject Win;
 	/// <summary>
-	/// Holds a boxed int set in fireOneBullet; the victory block unboxes it with an int cast.
+	/// Holds a boxed int set in Start and fireOneBullet; the victory block unboxes it with an int cast.
 	/// </summary>
 	public static object bulletUsed;
 	public  float timer= 0;
@@ -93,6 +93,7 @@ public class SniperMan5 : MonoBehaviour {
 		// fields and start from their serialized values.
 		zeroBullet = false;
 		killing5 = 0;
+		bulletUsed = 0;
 		GameObject.Find("FPS Player Mobile").SendMessage("stand_Rot", SendMessageOptions.DontRequireReceiver);
 		instruction = true;
 		// A missing "ON" key reads as 0, so music plays by default.
@@ -114,8 +115,7 @@ public class SniperMan5 : MonoBehaviour {
 	// Update is called once per frame
 	public virtual void Update () {
 		bool bool1 = true;
-		// Several bullets in one frame are not rechecked against the count, so it can pass below
-		// zero; this clamps it back.
+		// The count is kept at zero here and the empty flag is set.
 		if (bulletsLeft <= 0){
 			bulletsLeft = 0;
 			zeroBullet = true;
@@ -209,12 +209,12 @@ public class SniperMan5 : MonoBehaviour {
 		if (!(reloading) && !(bulletsLeft <= 0))
 		{
 			// A stale schedule is pulled back one frame so a fresh press fires at once; when
-			// deltaTime exceeds fireRate the loop below sends several bullets, e.g. 0.25 against
-			// 0.1 fires three.
+			// deltaTime exceeds fireRate the loop below sends several bullets while bullets
+			// last, e.g. 0.25 against 0.1 fires three.
 			if ((Time.time - fireRate) > nextFireTime){
 				nextFireTime = (Time.time - Time.deltaTime);
 			}
-			while (nextFireTime < Time.time){										// while the timer is less than the next fire time
+			while (nextFireTime < Time.time && bulletsLeft > 0){										// while the timer is less than the next fire time
 				StartCoroutine(this.fireOneBullet());									// fires one bullet at a time
 				nextFireTime += fireRate;											// increments the fire time for the next bullet
 				if(PlayerPrefs.GetInt("ON")==0){

@@ -246,7 +246,7 @@ public class SniperMan6 : MonoBehaviour {
 			if (Time.time - fireRate > nextFireTime)
 				nextFireTime = Time.time - Time.deltaTime;
 			
-			while( nextFireTime < Time.time) {
+			while( nextFireTime < Time.time && bulletsLeft > 0) {
 				
 				StartCoroutine(fireOneBullet());
 				nextFireTime += fireRate;

@@ -166,19 +166,19 @@ public class SniperMan7 : MonoBehaviour {
 				if(touch.phase == TouchPhase.Began && fire.HitTest(touch.position)){
 					fireSniper();
 					// Any touch on the fire button starts the countdown, even with an empty
-					// magazine.
-					timeCounter = true;
+					// magazine, unless time is already up.
+					timeCounter = !time_End;
 				}
 			
        			}		
 			}
 		
-		// Held Fire restarts the countdown each frame, so it also undoes a stop from stopTimer or
-		// timeout while held.
+		// Held Fire restarts the countdown each frame until time is up, so it also undoes a stop
+		// from stopTimer while held.
 		if (Input.GetButton("Fire") && Mode == FireMode.auto) {	// auto fire vai
 			fireSniper();
 			
-			timeCounter = true;
+			timeCounter = !time_End;
 			
 			if(bulletsLeft > 0) // Not to set this switch on if magazine clip empty
 				isFiring = true;
@@ -239,7 +239,7 @@ public class SniperMan7 : MonoBehaviour {
 			if (Time.time - fireRate > nextFireTime)
 				nextFireTime = Time.time - Time.deltaTime;
 			
-			while( nextFireTime < Time.time) {
+			while( nextFireTime < Time.time && bulletsLeft > 0) {
 				
 				StartCoroutine(fireOneBullet());
 				nextFireTime += fireRate;

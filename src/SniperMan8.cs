@@ -242,7 +242,7 @@ public class SniperMan8 : MonoBehaviour
 				nextFireTime = Time.time - Time.deltaTime;
 			
 			//Fire!
-			while (nextFireTime < Time.time)
+			while (nextFireTime < Time.time && bulletsLeft > 0)
 			{
 				StartCoroutine(fireOneBullet());
 				nextFireTime += fireRate;
