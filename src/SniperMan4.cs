@@ -130,7 +130,6 @@ public class SniperMan4 : MonoBehaviour {
 	
 	// Update is called once per frame
 	public virtual void Update () {
-		bool bool1 = true;
 		// The count is kept at zero here and the empty flag is set.
 		if (bulletsLeft <= 0){
 			bulletsLeft = 0;
@@ -154,7 +153,7 @@ public class SniperMan4 : MonoBehaviour {
 			}
 			
 		}	
-		if(timeCounter == bool1){
+		if(timeCounter){
 			timer -= Time.deltaTime;
 			// Rounded for display: 12.6 shows 13, 12.4 shows 12.
 			countDownTime.text = string.Empty+ Mathf.RoundToInt(timer);
@@ -307,7 +306,7 @@ public class SniperMan4 : MonoBehaviour {
 						hitedObject= enemy[count];
 						Debug.Log("hitedObject"+hitedObject);
 						GameObject.Find("Enemy"+(count+1)).SendMessage("hitCount", SendMessageOptions.DontRequireReceiver);
-		   			 	var hole1 = (GameObject) Instantiate(Blood, spawnpoint, rotation); // instantiate the blood effect
+		   			 	Instantiate(Blood, spawnpoint, rotation); // instantiate the blood effect
 					}
 				}
 				if(hitedObject != null){

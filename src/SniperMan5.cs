@@ -114,13 +114,12 @@ public class SniperMan5 : MonoBehaviour {
 	
 	// Update is called once per frame
 	public virtual void Update () {
-		bool bool1 = true;
 		// The count is kept at zero here and the empty flag is set.
 		if (bulletsLeft <= 0){
 			bulletsLeft = 0;
 			zeroBullet = true;
 		}
-		if(timeCounter == bool1){
+		if(timeCounter){
 			// The timer counts up here, so the saved duration is elapsed time.
 			timer += Time.deltaTime;	
 		}
@@ -287,7 +286,7 @@ public class SniperMan5 : MonoBehaviour {
 					hitedObject= enemy[count];
 					Debug.Log("hitedObject"+hitedObject);
 					GameObject.Find("Enemy"+(count+1)).SendMessage("hitCount", SendMessageOptions.DontRequireReceiver);
-	   			 	var hole1 = (GameObject) Instantiate(Blood, spawnpoint, rotation); // instantiate the blood effect
+	   			 	Instantiate(Blood, spawnpoint, rotation); // instantiate the blood effect
 				}
 			}
 			if(hitedObject != null){

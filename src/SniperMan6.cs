@@ -115,7 +115,6 @@ public class SniperMan6 : MonoBehaviour {
 	}
 	
 	public virtual void  Update (){
-		bool timeMode = true;
 		
 		// Clamps ammo at zero and raises the static zeroBullet flag, which stays set until the
 		// next Start.
@@ -145,7 +144,7 @@ public class SniperMan6 : MonoBehaviour {
 					PlayerPrefs.SetInt("unlocked", 6);
 			}
 		
-		if(timeCounter == timeMode)	// time On condition
+		if(timeCounter)	// time On condition
 		{	//---------time mode--------------
 			// Timer counts down in seconds; the label shows it rounded, so 2.6 displays as 3.
 			timer -= Time.deltaTime;
@@ -336,10 +335,7 @@ public class SniperMan6 : MonoBehaviour {
 									
 									GameObject.Find("Enemy"+(i+1)).SendMessage("hitCount", SendMessageOptions.DontRequireReceiver);
 									
-									GameObject origEffect;
-									
-									
-									origEffect = Instantiate(Blood, hittedPoint, q) as GameObject;
+									Instantiate(Blood, hittedPoint, q);
 									// replace blood while enemy hit
 									
 								}

@@ -113,7 +113,6 @@ public class SniperMan7 : MonoBehaviour {
 	}
 	
 	public virtual void  Update (){
-		bool timeMode = true;
 		
 		if (bulletsLeft <= 0) {
 					bulletsLeft = 0;
@@ -143,7 +142,7 @@ public class SniperMan7 : MonoBehaviour {
 					PlayerPrefs.SetInt("unlocked", 7);
 			}
 		
-		if(timeCounter == timeMode)	// time On condition
+		if(timeCounter)	// time On condition
 		{	//---------time mode--------------
 			timer -= Time.deltaTime;
 			countDownTime.text = string.Empty + Mathf.RoundToInt(timer);
@@ -323,8 +322,7 @@ public class SniperMan7 : MonoBehaviour {
 									
 									GameObject.Find("Enemy"+(i+1)).SendMessage("hitCount", SendMessageOptions.DontRequireReceiver);
 									
-									GameObject origEffect;
-									origEffect = Instantiate(Blood, hittedPoint, q) as GameObject;
+									Instantiate(Blood, hittedPoint, q);
 									// replace blood while enemy hit
 								}
 						}

@@ -186,7 +186,7 @@ public class SniperMan8 : MonoBehaviour
             foreach(Component rend in rendComponents)
             {
                 if (rend.name != "muzzle_flash")
-                  ((Renderer)rend).renderer.enabled = true;
+                  rend.renderer.enabled = true;
             }
 		}
 		
@@ -326,7 +326,7 @@ public class SniperMan8 : MonoBehaviour
                     Debug.Log("hitedObject" + hitedObject);
                     GameObject.Find("Enemy" + (i + 1)).SendMessage("hitCount", SendMessageOptions.DontRequireReceiver);
                     
-                    GameObject BloodHole = Instantiate(Blood, hitPoint, hitRotation) as GameObject;
+                    Instantiate(Blood, hitPoint, hitRotation);
                 }
             }
             
