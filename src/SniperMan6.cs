@@ -322,7 +322,7 @@ public class SniperMan6 : MonoBehaviour {
 					}
 					
 					// Blood effect
-					GameObject hedObject = null;
+					GameObject hitedObject = null;
 					
 					// Enemy slot i matches tag and scene name "Enemy" + (i+1), so the enemy array
 					// order must follow that numbering.
@@ -330,8 +330,8 @@ public class SniperMan6 : MonoBehaviour {
 						{
 							if(hit.transform.tag == "Enemy"+(i+1))
 								{
-									hedObject = enemy[i];
-									Debug.Log("hitedObject"+hedObject);
+									hitedObject = enemy[i];
+									Debug.Log("hitedObject"+hitedObject);
 									
 									GameObject.Find("Enemy"+(i+1)).SendMessage("hitCount", SendMessageOptions.DontRequireReceiver);
 									
@@ -342,7 +342,7 @@ public class SniperMan6 : MonoBehaviour {
 						}
 					
 					
-					// Alerts every enemy within frndrange of the one that was hit. hedObject is
+					// Alerts every enemy within frndrange of the one that was hit. hitedObject is
 					// set only when the tag index is inside enemy.Length.
 					for(int i=0; i < 7; i++)
 						{
@@ -350,7 +350,7 @@ public class SniperMan6 : MonoBehaviour {
 								{
 									//stop enemy if my teammate hitten by shooter
 									for(int j=0; j < enemy.Length; j++){
-											frndDistance = Vector3.Distance(hedObject.transform.position, enemy[j].transform.position);
+											frndDistance = Vector3.Distance(hitedObject.transform.position, enemy[j].transform.position);
 											
 											Debug.Log("frndDistance"+frndDistance);
 										

@@ -309,7 +309,7 @@ public class SniperMan7 : MonoBehaviour {
 					
 					
 					// Blood effect
-					GameObject hedObject = null;
+					GameObject hitedObject = null;
 					
 					// Matches through Etag, so enemy must not be longer than Etag's seven entries,
 					// and slot i must be named Enemy(i+1).
@@ -317,8 +317,8 @@ public class SniperMan7 : MonoBehaviour {
 						{
 							if(hit.transform.tag == Etag[i])
 								{
-									hedObject = enemy[i];
-									Debug.Log("hitedObject"+hedObject);
+									hitedObject = enemy[i];
+									Debug.Log("hitedObject"+hitedObject);
 									
 									GameObject.Find("Enemy"+(i+1)).SendMessage("hitCount", SendMessageOptions.DontRequireReceiver);
 									
@@ -329,7 +329,7 @@ public class SniperMan7 : MonoBehaviour {
 					
 					
 					
-					// Enemies within frndrange of the hit one are turned; hedObject comes from the
+					// Enemies within frndrange of the hit one are turned; hitedObject comes from the
 					// loop above.
 					for(int i=0; i < 7; i++)
 						{
@@ -337,7 +337,7 @@ public class SniperMan7 : MonoBehaviour {
 								{
 									//stop enemy if my teammate hitten by shooter
 									for(int j=0; j < enemy.Length; j++){
-											frndDistance = Vector3.Distance(hedObject.transform.position, enemy[j].transform.position);
+											frndDistance = Vector3.Distance(hitedObject.transform.position, enemy[j].transform.position);
 											Debug.Log("frndDistance"+frndDistance);
 											//callRotate presets
 											if(frndDistance < frndrange)
