@@ -351,6 +351,4 @@ public class SniperMan4 : MonoBehaviour {
 		// 12.
 		PlayerPrefs.SetInt("duration", ((int)(timer)));
 	}
-	
-	public virtual void Main() {}
 }

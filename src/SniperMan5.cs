@@ -335,6 +335,4 @@ public class SniperMan5 : MonoBehaviour {
 		// Truncated to whole seconds: 83.7 saves 83.
 		PlayerPrefs.SetInt("duration", ((int)(timer)));
 	}
-	
-	public virtual void Main() {}
 }

@@ -399,8 +399,4 @@ public class SniperMan6 : MonoBehaviour {
 		timeCounter = false;
 		PlayerPrefs.SetInt("duration", (int)timer);
 	}
-	
-	
-	
-	public virtual void  Main (){}
 }

@@ -385,8 +385,4 @@ public class SniperMan7 : MonoBehaviour {
 		PlayerPrefs.SetInt("duration", (int)timer);
 		
 	}
-	
-	
-	
-	public virtual void  Main (){}
 }
