@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job, each played in the example's scene of the level, as a player plays it.
+// Each test plays one thing the scripts do in the example's scene of the level, as a player plays it.
 public class LevelTests {
 	readonly StringWriter output = new StringWriter();
 
